@@ -82,7 +82,7 @@ namespace WS_BOOKING
         public int GET_MAX_ID_CUSTOMER()
         {
             SqlCommand cmd = new SqlCommand("SELECT   MAX (id)+1 EXIST\r\n                    FROM customers", myConnection.GetLMR());
-            int g = int.Parse(cmd.ExecuteScalar().ToString());
+            int g = int.TryParse(cmd.ExecuteScalar().ToString(), out int next) ? next : 1;
             myConnection.GetLMRClose();
             return g;
         }
@@ -346,7 +346,7 @@ namespace WS_BOOKING
         public int GET_MAX_ID_LOCATION()
         {
             SqlCommand cmd = new SqlCommand("SELECT   MAX (id)+1 EXIST\r\n                    FROM locations", myConnection.GetLMR());
-            int g = int.Parse(cmd.ExecuteScalar().ToString());
+            int g = int.TryParse(cmd.ExecuteScalar().ToString(), out int next) ? next : 1;
             myConnection.GetLMRClose();
             return g;
         }
@@ -492,7 +492,7 @@ namespace WS_BOOKING
         public int GET_MAX_ID_COMPANY()
         {
             SqlCommand cmd = new SqlCommand("SELECT   MAX (id)+1 EXIST\r\n                    FROM company", myConnection.GetLMR());
-            int g = int.Parse(cmd.ExecuteScalar().ToString());
+            int g = int.TryParse(cmd.ExecuteScalar().ToString(), out int next) ? next : 1;
             myConnection.GetLMRClose();
             return g;
         }
