@@ -84,8 +84,9 @@ namespace SqlServerStandIn
                         SEND(stream, reply.ToArray());
                     }
                 }
-                catch (IOException)
+                catch (Exception e) // a dropped or unreadable connection ends this connection alone
                 {
+                    Console.WriteLine(e.Message);
                 }
             }
         }
