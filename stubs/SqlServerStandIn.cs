@@ -243,25 +243,27 @@ namespace SqlServerStandIn
 
         private static string TRANSLATE(string sql)
         {
-            foreach (Match m in Regex.Matches(sql, @"\b(\w+)\.dbo\."))
-            {
-                if (attached.Add(m.Groups[1].Value))
-                {
-                    using (SqliteCommand cmd = new SqliteCommand("ATTACH DATABASE @file AS [" + m.Groups[1].Value + "]", db))
-                    {
-                        cmd.Parameters.AddWithValue("@file", Path.Combine(folder, m.Groups[1].Value + ".db"));
-                        cmd.ExecuteNonQuery();
-                    }
-                }
-            }
             RegexOptions i = RegexOptions.IgnoreCase;
-            sql = Regex.Replace(sql, @"\b(\w+)\.dbo\.", "$1.");
+            sql = Regex.Replace(sql, @"\b(\w+)\.dbo\.", m => ATTACH(m.Groups[1].Value) + ".");
             sql = Regex.Replace(sql, @"\bdbo\.", "", i);
             sql = Regex.Replace(sql, @"\bisnull\s*\(", "ifnull(", i);
             sql = Regex.Replace(sql, @"\bGETDATE\s*\(\s*\)", "datetime('now','localtime')", i);
             sql = Regex.Replace(sql, @"\bIDENT_CURRENT\s*\(\s*'(\w+)'\s*\)", "(SELECT seq FROM sqlite_sequence WHERE name = '$1' COLLATE NOCASE)", i);
             sql = Regex.Replace(sql, @"\bconvert\s*\(\s*varchar\s*(\(\s*\d+\s*\))?\s*,\s*([^,()]+?)\s*,\s*(23|103)\s*\)", m => "strftime('" + (m.Groups[3].Value == "23" ? "%Y-%m-%d" : "%d/%m/%Y") + "', " + m.Groups[2].Value + ")", i);
             return Regex.Replace(sql, @"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)", "INTEGER PRIMARY KEY AUTOINCREMENT", i);
+        }
+
+        private static string ATTACH(string database)
+        {
+            if (attached.Add(database))
+            {
+                using (SqliteCommand cmd = new SqliteCommand("ATTACH DATABASE @file AS [" + database + "]", db))
+                {
+                    cmd.Parameters.AddWithValue("@file", Path.Combine(folder, database + ".db"));
+                    cmd.ExecuteNonQuery();
+                }
+            }
+            return database;
         }
 
         private static void RUN(BinaryWriter w, string sql, List<SqliteParameter> parameters)
