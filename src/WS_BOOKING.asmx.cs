@@ -672,7 +672,7 @@ namespace WS_BOOKING
             }
             catch (Exception)
             {
-                return ID;
+                throw;
             }
         }
 
@@ -736,7 +736,9 @@ namespace WS_BOOKING
                         {
                             id += rdrauto[0].ToString();
                         }
-                        SqlCommand cmd1 = new SqlCommand("update book_master set last_pay_id=" + id + " where last_pay_id < " + id, myConnection.GetLMR());
+                        SqlCommand cmd1 = new SqlCommand("update book_master set last_pay_id=@last_pay_id where id=@id and last_pay_id < @last_pay_id", myConnection.GetLMR());
+                        cmd1.Parameters.AddWithValue("last_pay_id", id.Split('|')[1]);
+                        cmd1.Parameters.AddWithValue("id", id.Split('|')[0]);
                         rdrauto = cmd1.ExecuteReader();
                     }
                     catch (Exception)
@@ -787,7 +789,9 @@ namespace WS_BOOKING
             cmd.Parameters.AddWithValue("Mobile_no", Mobile_no);
             cmd.Parameters.AddWithValue("Email_address", Email_address);
             cmd.Parameters.AddWithValue("Created_by", Created_by);
-            return cmd.ExecuteNonQuery();
+            int i = cmd.ExecuteNonQuery();
+            myConnection.GetLMRClose();
+            return i;
         }
 
         [WebMethod(Description="UPDATE_USER")]
@@ -800,7 +804,9 @@ namespace WS_BOOKING
             cmd.Parameters.AddWithValue("Name", Name);
             cmd.Parameters.AddWithValue("Mobile_no", Mobile_no);
             cmd.Parameters.AddWithValue("Email_address", Email_address);
-            return cmd.ExecuteNonQuery();
+            int i = cmd.ExecuteNonQuery();
+            myConnection.GetLMRClose();
+            return i;
         }
 
         [WebMethod(Description="GET_CUSTOMER_BY_ID")]
@@ -867,8 +873,9 @@ namespace WS_BOOKING
             {
                 SqlParameter[] parameters = new SqlParameter[] { new SqlParameter("USERNAME", USERNAME), new SqlParameter("TYPE_ID", TYPE_ID), new SqlParameter("VALUE_ID", VALUE_ID) };
                 cmd.Parameters.AddRange(parameters);
-                cmd.ExecuteNonQuery();
+                returnValue = cmd.ExecuteNonQuery();
             }
+            myConnection.GetLMRClose();
             return returnValue;
         }
 
@@ -886,6 +893,7 @@ namespace WS_BOOKING
                     intreturn = count;
                 }
             }
+            myConnection.GetLMRClose();
             return intreturn;
         }
 
@@ -950,7 +958,7 @@ namespace WS_BOOKING
             DataSet ds = new DataSet();
             try
             {
-                using (SqlCommand cmd = new SqlCommand("select * from dbo.user_table", myConnection.GetLMR()))
+                using (SqlCommand cmd = new SqlCommand("select * from dbo.user_table where username=@Username and password=@Password", myConnection.GetLMR()))
                 {
                     cmd.CommandType = CommandType.Text;
                     var a = new SqlDataAdapter(cmd);

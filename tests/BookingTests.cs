@@ -147,6 +147,12 @@ namespace WS_BOOKING.Tests
             Assert.Equal("0", (string)rows.Single(row => (string)row.Element("booking_id") == unpaid).Element("ID"));
             string[] ids = CALL("INSERT_BOOKING_ENTRY", BOOKING_ENTRY("", "Advance", "1", "80")).Split('|');
             Assert.Equal((string)payment.Element("ID"), ids[1]);
+            SqlCommand cmd = new SqlCommand("SELECT last_pay_id FROM Book_Master WHERE id=@id", myConnection.GetLMR());
+            cmd.Parameters.AddWithValue("id", ids[0]);
+            Assert.Equal(ids[1], cmd.ExecuteScalar().ToString());
+            cmd.Parameters["id"].Value = paid;
+            Assert.Equal("0", cmd.ExecuteScalar().ToString());
+            myConnection.GetLMRClose();
         }
 
         [Fact]
@@ -171,12 +177,13 @@ namespace WS_BOOKING.Tests
             XElement user = ROWS("GET_USER").Single(row => (string)row.Element("username") == "ali");
             Assert.Equal(DateTime.Now.ToString("dd/MM/yyyy"), (string)user.Element("Create_date"));
             Assert.Contains("ali", COLUMN("username", "GET_USER_INFORMATION", "Username", "ali", "Password", "p2"));
+            Assert.Empty(ROWS("GET_USER_INFORMATION", "Username", "ali", "Password", "p1"));
         }
 
         [Fact]
         public void PRIVILEGES_ARE_STORED_AND_DELETED()
         {
-            Assert.Equal("0", CALL("INSERT_USER_PRIVILEGE", "USERNAME", "omar", "TYPE_ID", "1", "VALUE_ID", "5"));
+            Assert.Equal("1", CALL("INSERT_USER_PRIVILEGE", "USERNAME", "omar", "TYPE_ID", "1", "VALUE_ID", "5"));
             Assert.Equal("1", CALL("DELETE_PRIVIELGE", "VALUE_ID", "5", "USERNAME", "omar"));
             Assert.Equal("0", CALL("DELETE_PRIVIELGE", "VALUE_ID", "5", "USERNAME", "omar"));
         }
