@@ -640,9 +640,8 @@ namespace WS_BOOKING
                     cmdins.Parameters.AddWithValue("user_id", user_id ?? "");
                     cmdins.Parameters.AddWithValue("BILL_NO", BILL_NO ?? "");
                     cmdins.ExecuteNonQuery();
-                    SqlDataReader rdr;
                     SqlCommand cmdauto = new SqlCommand("SELECT IDENT_CURRENT('TRN_ACCOUNTS')", myConnection.GetLMR());
-                    rdr = cmdauto.ExecuteReader();
+                    SqlDataReader rdr = cmdauto.ExecuteReader();
                     try
                     {
                         while (rdr.Read())
@@ -713,9 +712,8 @@ namespace WS_BOOKING
             cmdbook.ExecuteNonQuery();
             if (id == "")
             {
-                SqlDataReader rdrauto;
                 SqlCommand cmdauto = new SqlCommand("SELECT IDENT_CURRENT('Book_Master')", myConnection.GetLMR());
-                rdrauto = cmdauto.ExecuteReader();
+                SqlDataReader rdrauto = cmdauto.ExecuteReader();
                 try
                 {
                     while (rdrauto.Read())
