@@ -770,10 +770,9 @@ namespace WS_BOOKING
 
         public int save_QrCode(string quot_no)
         {
-            int r = 0;
             QRCode c = new QRCode();
             c.save_QrCode(quot_no);
-            return r;
+            return 0;
         }
 
         [WebMethod(Description="INSERT_USER")]
