@@ -82,9 +82,9 @@ namespace WS_BOOKING
         public int GET_MAX_ID_CUSTOMER()
         {
             SqlCommand cmd = new SqlCommand("SELECT   MAX (id)+1 EXIST\r\n                    FROM customers", myConnection.GetLMR());
-            int g = int.TryParse(cmd.ExecuteScalar().ToString(), out int next) ? next : 1;
+            int nextId = int.TryParse(cmd.ExecuteScalar().ToString(), out int parsed) ? parsed : 1;
             myConnection.GetLMRClose();
-            return g;
+            return nextId;
         }
 
         [WebMethod(Description="GET_BOOKSTATUS_DDL")]
@@ -346,9 +346,9 @@ namespace WS_BOOKING
         public int GET_MAX_ID_LOCATION()
         {
             SqlCommand cmd = new SqlCommand("SELECT   MAX (id)+1 EXIST\r\n                    FROM locations", myConnection.GetLMR());
-            int g = int.TryParse(cmd.ExecuteScalar().ToString(), out int next) ? next : 1;
+            int nextId = int.TryParse(cmd.ExecuteScalar().ToString(), out int parsed) ? parsed : 1;
             myConnection.GetLMRClose();
-            return g;
+            return nextId;
         }
 
         [WebMethod(Description="GET_LOCATION_BY_ID")]
@@ -412,9 +412,9 @@ namespace WS_BOOKING
             SqlCommand cmd = new SqlCommand("SELECT COUNT(*) EXIST \r\n                    FROM insurance_company  WHERE id!=@id AND Username=@Username", myConnection.GetLMR());
             cmd.Parameters.AddWithValue("id", id);
             cmd.Parameters.AddWithValue("Username", Username);
-            int g = int.Parse(cmd.ExecuteScalar().ToString());
+            int count = int.Parse(cmd.ExecuteScalar().ToString());
             myConnection.GetLMRClose();
-            return g;
+            return count;
         }
 
         [WebMethod(Description="GET_LOCATION_BY_ID")]
@@ -492,9 +492,9 @@ namespace WS_BOOKING
         public int GET_MAX_ID_COMPANY()
         {
             SqlCommand cmd = new SqlCommand("SELECT   MAX (id)+1 EXIST\r\n                    FROM company", myConnection.GetLMR());
-            int g = int.TryParse(cmd.ExecuteScalar().ToString(), out int next) ? next : 1;
+            int nextId = int.TryParse(cmd.ExecuteScalar().ToString(), out int parsed) ? parsed : 1;
             myConnection.GetLMRClose();
-            return g;
+            return nextId;
         }
 
         [WebMethod(Description="GET_LOCATION_BY_ID")]
@@ -610,9 +610,9 @@ namespace WS_BOOKING
         [WebMethod(Description="INSERT_BOOKING_PAYMENT")]
         public int INSERT_BOOKING_PAYMENT(string id, string booking_id, string pay_date, string paid_to, string Amount, string Note, string user_id)
         {
-            string sqly = " INSERT INTO [Booking_Payment] ([booking_id],[pay_date],[paid_to],[Amount],[Note],user_id) VALUES (@booking_id, @pay_date,@paid_to,@Amount,@Note,@user_id)";
-            Console.Write(sqly);
-            SqlCommand cmd = new SqlCommand(sqly, myConnection.GetLMR());
+            string sql = " INSERT INTO [Booking_Payment] ([booking_id],[pay_date],[paid_to],[Amount],[Note],user_id) VALUES (@booking_id, @pay_date,@paid_to,@Amount,@Note,@user_id)";
+            Console.Write(sql);
+            SqlCommand cmd = new SqlCommand(sql, myConnection.GetLMR());
             cmd.Parameters.AddWithValue("booking_id", booking_id ?? "");
             cmd.Parameters.AddWithValue("pay_date", pay_date ?? "");
             cmd.Parameters.AddWithValue("paid_to", paid_to ?? "");
