@@ -627,52 +627,45 @@ namespace WS_BOOKING
         [WebMethod(Description="INSERT_ACC_ENTRY")]
         public string INSERT_ACC_ENTRY(string ID, string PAY_FROM, string Pay_To, string AMOUNT, string REF_NO, string PAY_DATE, string BILL_NO, string NOTE, string user_id)
         {
-            try
+            if (ID == "")
             {
-                if (ID == "")
+                SqlCommand cmdins = new SqlCommand("INSERT INTO [TRN_ACCOUNTS] ([PAY_FROM] ,[Pay_To] ,[AMOUNT],[PAY_DATE],[NOTE],[USER_ID],[BILL_NO],TRN_TYPE) VALUES (@PAY_FROM,@Pay_To,@AMOUNT,@PAY_DATE,@NOTE,@user_id,@BILL_NO,2)", myConnection.GetLMR());
+                cmdins.Parameters.AddWithValue("PAY_FROM", PAY_FROM ?? "");
+                cmdins.Parameters.AddWithValue("Pay_To", Pay_To ?? "");
+                cmdins.Parameters.AddWithValue("AMOUNT", AMOUNT ?? "");
+                cmdins.Parameters.AddWithValue("PAY_DATE", PAY_DATE ?? "");
+                cmdins.Parameters.AddWithValue("NOTE", NOTE ?? "");
+                cmdins.Parameters.AddWithValue("user_id", user_id ?? "");
+                cmdins.Parameters.AddWithValue("BILL_NO", BILL_NO ?? "");
+                cmdins.ExecuteNonQuery();
+                SqlCommand cmdauto = new SqlCommand("SELECT IDENT_CURRENT('TRN_ACCOUNTS')", myConnection.GetLMR());
+                SqlDataReader rdr = cmdauto.ExecuteReader();
+                try
                 {
-                    SqlCommand cmdins = new SqlCommand("INSERT INTO [TRN_ACCOUNTS] ([PAY_FROM] ,[Pay_To] ,[AMOUNT],[PAY_DATE],[NOTE],[USER_ID],[BILL_NO],TRN_TYPE) VALUES (@PAY_FROM,@Pay_To,@AMOUNT,@PAY_DATE,@NOTE,@user_id,@BILL_NO,2)", myConnection.GetLMR());
-                    cmdins.Parameters.AddWithValue("PAY_FROM", PAY_FROM ?? "");
-                    cmdins.Parameters.AddWithValue("Pay_To", Pay_To ?? "");
-                    cmdins.Parameters.AddWithValue("AMOUNT", AMOUNT ?? "");
-                    cmdins.Parameters.AddWithValue("PAY_DATE", PAY_DATE ?? "");
-                    cmdins.Parameters.AddWithValue("NOTE", NOTE ?? "");
-                    cmdins.Parameters.AddWithValue("user_id", user_id ?? "");
-                    cmdins.Parameters.AddWithValue("BILL_NO", BILL_NO ?? "");
-                    cmdins.ExecuteNonQuery();
-                    SqlCommand cmdauto = new SqlCommand("SELECT IDENT_CURRENT('TRN_ACCOUNTS')", myConnection.GetLMR());
-                    SqlDataReader rdr = cmdauto.ExecuteReader();
-                    try
+                    while (rdr.Read())
                     {
-                        while (rdr.Read())
-                        {
-                            ID = rdr[0].ToString();
-                        }
-                    }
-                    catch (Exception)
-                    {
+                        ID = rdr[0].ToString();
                     }
                 }
-                else
+                catch (Exception)
                 {
-                    SqlCommand cmdupd = new SqlCommand("update  [TRN_ACCOUNTS] set [PAY_FROM] = @PAY_FROM,[Pay_To] =@Pay_To,[AMOUNT]=@AMOUNT,[PAY_DATE]=@PAY_DATE,[NOTE]=@NOTE,[BILL_NO]=@BILL_NO,UPD_USER=@user_id where id=@ID", myConnection.GetLMR());
-                    cmdupd.Parameters.AddWithValue("PAY_FROM", PAY_FROM ?? "");
-                    cmdupd.Parameters.AddWithValue("Pay_To", Pay_To ?? "");
-                    cmdupd.Parameters.AddWithValue("AMOUNT", AMOUNT ?? "");
-                    cmdupd.Parameters.AddWithValue("PAY_DATE", PAY_DATE ?? "");
-                    cmdupd.Parameters.AddWithValue("NOTE", NOTE ?? "");
-                    cmdupd.Parameters.AddWithValue("BILL_NO", BILL_NO ?? "");
-                    cmdupd.Parameters.AddWithValue("user_id", user_id ?? "");
-                    cmdupd.Parameters.AddWithValue("ID", ID ?? "");
-                    cmdupd.ExecuteNonQuery();
                 }
-                myConnection.GetLMRClose();
-                return ID;
             }
-            catch (Exception)
+            else
             {
-                throw;
+                SqlCommand cmdupd = new SqlCommand("update  [TRN_ACCOUNTS] set [PAY_FROM] = @PAY_FROM,[Pay_To] =@Pay_To,[AMOUNT]=@AMOUNT,[PAY_DATE]=@PAY_DATE,[NOTE]=@NOTE,[BILL_NO]=@BILL_NO,UPD_USER=@user_id where id=@ID", myConnection.GetLMR());
+                cmdupd.Parameters.AddWithValue("PAY_FROM", PAY_FROM ?? "");
+                cmdupd.Parameters.AddWithValue("Pay_To", Pay_To ?? "");
+                cmdupd.Parameters.AddWithValue("AMOUNT", AMOUNT ?? "");
+                cmdupd.Parameters.AddWithValue("PAY_DATE", PAY_DATE ?? "");
+                cmdupd.Parameters.AddWithValue("NOTE", NOTE ?? "");
+                cmdupd.Parameters.AddWithValue("BILL_NO", BILL_NO ?? "");
+                cmdupd.Parameters.AddWithValue("user_id", user_id ?? "");
+                cmdupd.Parameters.AddWithValue("ID", ID ?? "");
+                cmdupd.ExecuteNonQuery();
             }
+            myConnection.GetLMRClose();
+            return ID;
         }
 
         [WebMethod(Description="INSERT_BOOKING_ENTRY")]
